@@ -6,4 +6,5 @@ public enum TypeOfCollisionAction
     EnableSound = 0,
     EnableDisableSound = 1,
     FirstSound = 2,
+    AbruptMove = 3,
 }
