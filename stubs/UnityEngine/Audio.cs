@@ -29,7 +29,6 @@ namespace UnityEngine
         public bool playOnAwake = true;
         public float time;
         private bool playing;
-        private bool paused;
 
         public bool isPlaying
         {
@@ -41,23 +40,20 @@ namespace UnityEngine
         /// </summary>
         public void Play()
         {
-            paused = false;
             playing = clip != null;
         }
 
+        /// <summary>
+        /// Keeps the time, so that Play resumes there.
+        /// </summary>
         public void Pause()
         {
-            if (playing)
-            {
-                playing = false;
-                paused = true;
-            }
+            playing = false;
         }
 
         public void Stop()
         {
             playing = false;
-            paused = false;
             time = 0f;
         }
 

@@ -70,6 +70,28 @@ namespace UnityEngine
                 ((Behaviour)target).SetEnabledSilently(b.enabled);
         }
 
+        /// <summary>
+        /// As the inspector does for a script: empty strings, arrays and lists, and a new
+        /// instance of each serializable class, where its fields hold none.
+        /// </summary>
+        internal static void FillSerializedDefaults(Component component)
+        {
+            if (!(component is MonoBehaviour))
+                return;
+            foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                Type type = field.FieldType;
+                if (field.GetValue(component) != null || typeof(Object).IsAssignableFrom(type) || field.IsDefined(typeof(NonSerializedAttribute)))
+                    continue;
+                if (type == typeof(string))
+                    field.SetValue(component, "");
+                else if (type.IsArray)
+                    field.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
+                else if ((type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) || (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false)))
+                    field.SetValue(component, Activator.CreateInstance(type));
+            }
+        }
+
         private static object CopyValue(object value, Dictionary<Object, Object> map)
         {
             if (value == null || value is string || value.GetType().IsValueType)

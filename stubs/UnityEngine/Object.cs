@@ -189,6 +189,7 @@ namespace UnityEngine
                 return rect;
             }
             var component = (Component)Activator.CreateInstance(type);
+            Cloner.FillSerializedDefaults(component);
             AttachComponent(component);
             if (activeInHierarchy)
                 Lifecycle.Activate(component);
