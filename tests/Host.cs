@@ -59,6 +59,27 @@ public abstract class Host : IDisposable
         return new Sound { clip = AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false) };
     }
 
+    protected static SoundManager SoundManager()
+    {
+        var mixer = new UnityEngine.Audio.AudioMixer();
+        return Make<SoundManager>("SoundManager", s =>
+        {
+            s.mainAudioMixer = mixer;
+            s.normalVolumeSnapshot = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = mixer };
+            s.mutedVolumeSnapshot = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = mixer };
+        });
+    }
+
+    protected static MenusMusicManager MenuMusic()
+    {
+        return Make<MenusMusicManager>("MenusMusicManager", m =>
+        {
+            m.menusMusicAudioSource = m.gameObject.AddComponent<AudioSource>();
+            m.menusMusicAudioSource.clip = AudioClip.Create("Menu", 44100 * 60, 1, 44100, false);
+            m.menusButtonsAudioSource = m.gameObject.AddComponent<AudioSource>();
+        });
+    }
+
     protected static T Load<T>(string file)
     {
         return (T)StringSerializationAPI.Deserialize(typeof(T), DataManager.Instance.LoadJSON(file));
