@@ -74,8 +74,8 @@ public class LevelBuildingsGenerator : MonoBehaviour
 
     private float currentBuildingSpawnPosition;
     /// <summary>
-    /// 0 is low, 1 is medium, and anything else is high. It stays 0 until the first random run, so
-    /// the second run is only ever medium or high.
+    /// 0 is low, 1 is medium, and anything else is high. It starts at 0 for the six low buildings,
+    /// so the second run is only ever medium or high.
     /// </summary>
     private int currentBuildingType = 0;
 
@@ -155,6 +155,7 @@ public class LevelBuildingsGenerator : MonoBehaviour
     {
         // Get buldings type to spawn.
         var buildingType = GetBuildingType(currentBuildingType);
+        currentBuildingType = buildingType;
 
         switch (buildingType)
         {

@@ -59,7 +59,7 @@ public abstract class Host : IDisposable
         return new Sound { clip = AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false) };
     }
 
-    protected static SoundManager SoundManager()
+    protected static SoundManager MakeSoundManager()
     {
         var mixer = new UnityEngine.Audio.AudioMixer();
         return Make<SoundManager>("SoundManager", s =>

@@ -113,7 +113,7 @@ public class SaveFilesTests : Host
     public void OptionsShowAndSaveLanguageAndSound()
     {
         FirstStart();
-        SoundManager sound = SoundManager();
+        SoundManager sound = MakeSoundManager();
         MenusMusicManager music = MenuMusic();
         Engine.Step();
         sound.PlayFxSound(Sound("Fx", 5f));

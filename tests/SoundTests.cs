@@ -8,7 +8,7 @@ public class SoundTests : Host
     {
         FirstStart();
         DataManager.Instance.SaveJSON("/PlayerSettings.json", StringSerializationAPI.Serialize(typeof(_PlayerSettings), new _PlayerSettings { systemLanguage = "English", systemSound = false }));
-        SoundManager sound = SoundManager();
+        SoundManager sound = MakeSoundManager();
         Engine.Step();
         Assert.True(sound.isGlobalSoundDisabled);
         Assert.Same(sound.mutedVolumeSnapshot, sound.mainAudioMixer.currentSnapshot);
@@ -26,7 +26,7 @@ public class SoundTests : Host
     public void MusicReusesAFreeSourceStartsAtTheTimeAndFadesIn()
     {
         FirstStart();
-        SoundManager sound = SoundManager();
+        SoundManager sound = MakeSoundManager();
         Engine.Step();
         Sound first = Sound("First", 10f);
         sound.PlayMusic(first, 4f);
@@ -56,7 +56,7 @@ public class SoundTests : Host
     public void StopFxSoundStopsEverySourceOfThatClipWithItsFade()
     {
         FirstStart();
-        SoundManager sound = SoundManager();
+        SoundManager sound = MakeSoundManager();
         Engine.Step();
         Sound shared = Sound("Shared", 10f);
         Sound other = Sound("Other", 10f);
@@ -82,7 +82,7 @@ public class SoundTests : Host
     public void GameplaySoundPausesResumesAndFades()
     {
         FirstStart();
-        SoundManager sound = SoundManager();
+        SoundManager sound = MakeSoundManager();
         Engine.Step();
         sound.PlayMusic(Sound("Music", 30f));
         Engine.Run(1f);
@@ -105,7 +105,7 @@ public class SoundTests : Host
     public void MenuMusicSurvivesScenesOnceAndFollowsTheSetting()
     {
         FirstStart();
-        SoundManager();
+        MakeSoundManager();
         MenusMusicManager music = MenuMusic();
         Engine.Step();
         Assert.True(music.menusMusicAudioSource.isPlaying);

@@ -1,0 +1,238 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// A normal level of chapter 0 as the start builds it.
+/// </summary>
+public class LevelTests : Host
+{
+    private GameObject poe;
+    private Rigidbody2D body;
+    private PoeController controller;
+
+    private void Level(int chapter = 0, int level = 0, bool runCountdown = true)
+    {
+        LevelScene.BuildPersistentManagers();
+        PlayerStatsManager.Instance.CurrentChapter = chapter;
+        PlayerStatsManager.Instance.CurrentLevelOfChapter = level;
+        SceneManager.LoadScene("LevelParis");
+        Engine.Step();
+        LevelScene.Build();
+        poe = GameObject.Find("Poe");
+        body = poe.GetComponent<Rigidbody2D>();
+        controller = poe.GetComponent<PoeController>();
+        if (runCountdown)
+            Engine.Run(3.1f);
+    }
+
+    private static GameObject[] Active(string tag)
+    {
+        return GameObject.FindGameObjectsWithTag(tag);
+    }
+
+    /// <summary>
+    /// Moves an item's collider onto Poe and runs one frame.
+    /// </summary>
+    private void Touch(GameObject item)
+    {
+        item.transform.position = poe.transform.position;
+        Engine.Step();
+    }
+
+    [Fact]
+    public void CountdownThenGameStartsWithMusicFromSavedTime()
+    {
+        PlayerPrefs.SetFloat("MusicTime", 5f);
+        Level(runCountdown: false);
+        Engine.Step();
+        Text countdown = GameManager.Instance.startCountdownText;
+        Assert.Equal("3", countdown.text);
+        Assert.Contains(SoundManager.Instance.fxAudioSources, s => s.isPlaying && s.clip.name == "Countdown");
+        Assert.Equal("LevelMusic", SoundManager.Instance.GetMusicAudioSource().clip.name);
+        Assert.InRange(SoundManager.Instance.GetMusicAudioSource().time, 5f, 5.1f);
+        Engine.Run(0.5f);
+        Assert.Equal("3", countdown.text);
+        Engine.Run(1f);
+        Assert.Equal("2", countdown.text);
+        Engine.Run(1f);
+        Assert.Equal("1", countdown.text);
+        Assert.False(GameManager.Instance.IsGameActive);
+        Assert.False(GameManager.Instance.textWordToComplete.activeSelf);
+        Engine.Run(1f);
+        Assert.True(GameManager.Instance.IsGameActive);
+        Assert.True(GameManager.Instance.textWordToComplete.activeSelf);
+        Assert.False(countdown.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PoeClimbsWhileHeldAndFallsWhenReleasedWithinSpeedLimits()
+    {
+        Level(runCountdown: false);
+        Engine.Run(2f);
+        Assert.Equal(new Vector3(-4f, 1f, 0f), poe.transform.position);
+
+        Engine.Run(1.04f);
+        Input.SetMouseButton(0, true);
+        Engine.Run(0.3f);
+        Assert.True(body.velocity.y > 0f);
+        Assert.True(controller.poeAnimator.GetBool("Up") && controller.poeContentAnimator.GetBool("Up"));
+        Assert.True(controller.featherSmoke.activeSelf);
+        Assert.Same(controller.poeUpSound, poe.GetComponent<AudioSource>().clip);
+        Engine.Run(1f);
+        // The limit holds before each physics step, which then adds one step of the up force.
+        Assert.InRange(body.velocity.y, controller.maxVerticalSpeed, controller.maxVerticalSpeed + controller.playerUpForce * 0.02f + 0.001f);
+        Assert.Equal(controller.playerSpeed, body.velocity.x);
+        Assert.Equal(new Vector2(controller.playerSpeed, 0f), Camera.main.GetComponent<Rigidbody2D>().velocity);
+
+        Input.SetMouseButton(0, false);
+        Engine.Run(1.5f);
+        Assert.InRange(body.velocity.y, controller.minVerticalSpeed - 9.81f * 0.02f - 0.001f, controller.minVerticalSpeed);
+        Assert.False(controller.poeAnimator.GetBool("Up"));
+        Assert.False(controller.featherSmoke.activeSelf);
+
+        GameManager.Instance.EndLevel();
+        Engine.Step();
+        Assert.Equal(Vector2.zero, Camera.main.GetComponent<Rigidbody2D>().velocity);
+    }
+
+    [Fact]
+    public void BackgroundItemsMoveThemselves()
+    {
+        Level();
+        poe.SetActive(false);
+        ParallaxMovement parallax = Make<ParallaxMovement>("Parallax");
+        ItemRotation rotation = Make<ItemRotation>("Rotation");
+        ItemFloating floating = Make<ItemFloating>("Floating", f => f.gameObject.AddComponent<Rigidbody2D>().gravityScale = 0f);
+        floating.transform.position = new Vector3(3f, 2f, 0f);
+        Engine.Run(0.5f);
+        Assert.Equal(2f, floating.transform.position.y);
+        Engine.Run(1f);
+
+        Assert.InRange(parallax.transform.position.x, -0.16f, -0.14f);
+        Assert.InRange(rotation.transform.rotation.eulerAngles.z, 175f, 185f);
+        Assert.InRange(floating.transform.position.y, -0.25f, 0.25f);
+        Assert.Equal(3f, floating.transform.position.x);
+    }
+
+    [Fact]
+    public void BuildingsStartWithSixLowOnesEdgeToEdgeThenRunsOfOtherTypes()
+    {
+        Level(runCountdown: false);
+        LevelBuildingsGenerator generator = Object.FindObjectOfType<LevelBuildingsGenerator>();
+        generator.lowBuildingsTrapProbability = generator.mediumBuildingsTrapProbability = generator.highBuildingsTrapProbability = 100;
+        poe.SetActive(false);
+        Engine.Step();
+        Transform holder = GameObject.Find("Buildings").transform;
+        var buildings = holder.Cast<Transform>().Where(t => t.gameObject.activeSelf).OrderBy(t => t.position.x).ToList();
+        Assert.Equal(12, buildings.Count);
+        float x = generator.firstBuildingPositionX;
+        for (int i = 0; i < 6; i++)
+        {
+            Assert.StartsWith("LowBuilding", buildings[i].name);
+            Assert.Equal(x, buildings[i].position.x, 3);
+            Assert.Equal(-4.75f, buildings[i].position.y);
+            x += buildings[i].GetComponent<BuildingSettings>().width;
+        }
+        string second = buildings[6].name.Substring(0, 4);
+        Assert.True(second == "Medi" || second == "High");
+        Assert.All(buildings.Skip(6), b => Assert.StartsWith(second, b.name));
+
+        // The first random run comes at once, then one run every 2.5 s, each of another type.
+        Engine.Step();
+        var runs = holder.Cast<Transform>().Where(t => t.gameObject.activeSelf).OrderBy(t => t.position.x).Skip(12).ToList();
+        Assert.InRange(runs.Count, 2, 5);
+        Assert.DoesNotContain(runs, b => b.name.StartsWith(second));
+        Assert.All(runs, b => Assert.StartsWith(runs[0].name.Substring(0, 4), b.name));
+        foreach (Transform building in runs)
+        {
+            BuildingSettings settings = building.GetComponent<BuildingSettings>();
+            Transform trap = building.Cast<Transform>().Single();
+            string expected = settings.width == 2.15f ? "Trap0" : settings.width == 4.45f ? "Trap1" : "Trap2";
+            Assert.StartsWith(expected, trap.name);
+            Assert.Equal(new Vector3(1f, settings.height, 0f), trap.localPosition);
+        }
+        int count = holder.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+        Engine.Run(2.4f);
+        Assert.Equal(count, holder.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+        Engine.Run(0.2f);
+        Assert.True(holder.Cast<Transform>().Count(t => t.gameObject.activeSelf) > count);
+
+        // Once the level's generation has ended, one more run comes and no other.
+        GameManager.Instance.IsLevelGenerationEnded = true;
+        Engine.Run(2.6f);
+        count = holder.Cast<Transform>().Count(t => t.gameObject.activeSelf);
+        Engine.Run(5f);
+        Assert.Equal(count, holder.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void ToxicBubblesSitOnBuildingsWithoutTraps()
+    {
+        Level(runCountdown: false);
+        LevelBuildingsGenerator generator = Object.FindObjectOfType<LevelBuildingsGenerator>();
+        generator.lowBuildingsTrapProbability = generator.mediumBuildingsTrapProbability = generator.highBuildingsTrapProbability = 0;
+        generator.lowBuildingsToxicItemsProbability = generator.mediumBuildingsToxicItemsProbability = generator.highBuildingsToxicItemsProbability = 100;
+        Engine.Run(0.1f);
+        var runs = GameObject.Find("Buildings").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).OrderBy(t => t.position.x).Skip(12).ToList();
+        foreach (Transform building in runs)
+        {
+            BuildingSettings settings = building.GetComponent<BuildingSettings>();
+            Transform bubble = building.Cast<Transform>().Single();
+            Assert.StartsWith("ToxicBubble", bubble.name);
+            Assert.Equal(new Vector3(settings.width * 0.5f, settings.height, 0f), bubble.localPosition);
+        }
+    }
+
+    [Fact]
+    public void LettersAndItemsArePlannedFromTheWordAndPlacedAhead()
+    {
+        Level(runCountdown: false);
+        Engine.Step();
+        LevelItemsGenerator generator = LevelItemsGenerator.Instance;
+        Assert.Equal(15, generator.levelLettersList.Count);
+        foreach (char letter in "TOWER")
+            Assert.True(generator.levelLettersList.Count(l => l == letter.ToString()) >= 2);
+        Assert.Equal(16, generator.horizontalLettersPositions.Count);
+        Assert.True(generator.horizontalLettersPositions.Zip(generator.horizontalLettersPositions.Skip(1), (a, b) => b - a).All(d => d == 4f || d == 6f || d == 8f));
+        Assert.Equal(new[] { LevelItemsGenerator.Item.Fish, LevelItemsGenerator.Item.Fish, LevelItemsGenerator.Item.Fish, LevelItemsGenerator.Item.Ink, LevelItemsGenerator.Item.Laudano },
+            generator.itemsList.OrderBy(i => i.ToString()));
+        Assert.True(generator.horizontalItemPositions.Last() <= generator.horizontalLettersPositions.Last());
+
+        GameObject[] letters = Active("Letter");
+        Assert.Equal(4, letters.Length);
+        Assert.All(letters, l => Assert.Contains(l.transform.position.y, new[] { 3.35f, 0.65f, -2.05f }));
+        Assert.Equal(generator.horizontalLettersPositions.Take(4), letters.Select(l => l.transform.position.x).OrderBy(x => x));
+        Assert.Equal(3, Object.FindObjectsOfType<BoxCollider2D>().Count(c => c.gameObject.name.EndsWith("Item") && c.transform.parent.parent != null && c.transform.parent.parent.name == "Items"));
+    }
+
+    [Theory]
+    [InlineData(1, 0, 1)]
+    [InlineData(2, 1, 2)]
+    [InlineData(2, 0, 0)]
+    public void MinesStayOffTheFirstLevelOfEveryChapterButChapterOne(int chapter, int level, int mines)
+    {
+        Level(chapter, level, false);
+        Engine.Step();
+        Assert.Equal(mines, LevelItemsGenerator.Instance.itemsList.Count(i => i == LevelItemsGenerator.Item.Mine));
+    }
+
+    [Fact]
+    public void CleanerHidesWhatTheCameraPassedAndPlacesTheNext()
+    {
+        Level();
+        GameObject letter = Active("Letter").OrderBy(l => l.transform.position.x).First();
+        GameObject building = GameObject.Find("Buildings").transform.Cast<Transform>().OrderBy(t => t.position.x).First().gameObject;
+        float nextLetterX = LevelItemsGenerator.Instance.horizontalLettersPositions[4];
+        GameObject cleaner = GameObject.Find("Cleaner");
+        cleaner.transform.position = letter.transform.position;
+        Engine.Step();
+        Assert.False(letter.activeSelf);
+        Assert.Contains(Active("Letter"), l => l.transform.position.x == nextLetterX);
+        cleaner.transform.position = building.transform.position;
+        Engine.Step();
+        Assert.False(building.activeSelf);
+    }
+}
