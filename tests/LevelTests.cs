@@ -13,7 +13,7 @@ public class LevelTests : Host
     private Rigidbody2D body;
     private PoeController controller;
 
-    private void Level(int chapter = 0, int level = 0, bool runCountdown = true)
+    private void Level(int chapter = 0, int level = 0, bool runCountdown = true, System.Action<PoeController> setup = null)
     {
         LevelScene.BuildPersistentManagers();
         PlayerStatsManager.Instance.CurrentChapter = chapter;
@@ -24,8 +24,18 @@ public class LevelTests : Host
         poe = GameObject.Find("Poe");
         body = poe.GetComponent<Rigidbody2D>();
         controller = poe.GetComponent<PoeController>();
+        setup?.Invoke(controller);
         if (runCountdown)
             Engine.Run(3.1f);
+    }
+
+    /// <summary>
+    /// High above the buildings, so that a short test ends before Poe falls onto them.
+    /// </summary>
+    private static PoeController Aloft(PoeController poeController)
+    {
+        poeController.transform.position = new Vector3(-4f, 20f, 0f);
+        return poeController;
     }
 
     private static GameObject[] Active(string tag)
@@ -234,5 +244,160 @@ public class LevelTests : Host
         cleaner.transform.position = building.transform.position;
         Engine.Step();
         Assert.False(building.activeSelf);
+    }
+
+    private GameObject Letter(string text)
+    {
+        GameObject letter = Active("Letter").First();
+        letter.GetComponent<LetterSettings>().textMesh.text = text;
+        return letter;
+    }
+
+    [Fact]
+    public void LettersTheWordNeedsFillItsLeftmostOpenSlot()
+    {
+        Level();
+        Text word = WordManager.Instance.textWordToComplete;
+        Assert.Equal("_ _ _ _ _ ", word.text);
+
+        GameObject letter = Letter("W");
+        Touch(letter);
+        Assert.False(letter.activeSelf);
+        Assert.Equal("_ _ W_ _ ", word.text);
+        Assert.Equal("_ _ W_ _ ", PlayerStatsManager.Instance.WordPickedUpByPlayer);
+        Assert.Contains(Object.FindObjectsOfType<AutoOffItem>(), e => e.name.StartsWith("PickupLetter"));
+        Assert.Contains(SoundManager.Instance.fxAudioSources, s => s.isPlaying && s.clip.name == "Letter");
+
+        Touch(Letter("Z"));
+        Assert.Equal("_ _ W_ _ ", word.text);
+        Touch(Letter("W"));
+        Assert.Equal("_ _ W_ _ ", word.text);
+        Assert.Equal(4, Active("Letter").Length);
+    }
+
+    [Fact]
+    public void LetterInsideABuildingMovesUpToTheFirstSlot()
+    {
+        Level();
+        GameObject letter = Active("Letter").First();
+        GameObject building = GameObject.Find("Buildings").transform.Cast<Transform>().First(t => t.gameObject.activeSelf).gameObject;
+        letter.transform.position = building.GetComponent<BoxCollider2D>().bounds.center;
+        Engine.Step();
+        Assert.Equal(3.35f, letter.transform.position.y);
+    }
+
+    [Fact]
+    public void LaudanoColoursTheNeededLettersForItsLength()
+    {
+        Level(setup: c => Aloft(c).laudanoEffectLength = 2f);
+        GameObject needed = Letter("T");
+        GameObject other = Active("Letter").Skip(1).First();
+        other.GetComponent<LetterSettings>().textMesh.text = "Z";
+        GameObject laudano = PoolManager.Instance.GetObjectFromPool(ItemsPoolManager.Instance.laudanoPrebab, poe.transform.position);
+        Engine.Step();
+
+        Assert.True(GameManager.Instance.IsLaudanoActive);
+        Assert.False(laudano.activeSelf);
+        Assert.True(controller.greenLaudano.activeSelf);
+        Assert.Equal(Color.green, needed.GetComponentInChildren<TextMesh>().color);
+        Assert.Equal(Color.white, other.GetComponentInChildren<TextMesh>().color);
+        Assert.Equal(1, PlayerStatsManager.Instance.playerStats.laudanoCounter);
+
+        // A letter picked up meanwhile turns its copies white; new letters come coloured.
+        GameObject copy = Active("Letter").Skip(2).First();
+        copy.GetComponent<LetterSettings>().textMesh.text = "T";
+        Touch(needed);
+        Assert.Equal(Color.white, copy.GetComponentInChildren<TextMesh>().color);
+        Engine.Run(2.1f);
+        Assert.False(GameManager.Instance.IsLaudanoActive);
+        Assert.False(controller.greenLaudano.activeSelf);
+        Assert.All(Active("Letter"), l => Assert.Equal(Color.white, l.GetComponentInChildren<TextMesh>().color));
+    }
+
+    [Fact]
+    public void InkFallsNearPoeAndSpeedsHimAndTheCameraUp()
+    {
+        Level(setup: c => Aloft(c).inkEffectLength = 1f);
+        GameObject ink = PoolManager.Instance.GetObjectFromPool(ItemsPoolManager.Instance.inkPrefab, poe.transform.position + new Vector3(3.5f, 2f, 0f));
+        Engine.Run(0.04f);
+        Assert.Equal(-1.5f, ink.transform.GetChild(0).GetComponent<Rigidbody2D>().velocity.y);
+
+        Touch(ink.transform.GetChild(0).gameObject);
+        Engine.Step();
+        Assert.False(ink.activeSelf);
+        Assert.Equal(4.6f, controller.playerSpeed, 3);
+        Assert.Equal(4.6f, body.velocity.x, 3);
+        Assert.Equal(4.6f, Camera.main.GetComponent<Rigidbody2D>().velocity.x, 3);
+        Assert.Equal(1, PlayerStatsManager.Instance.playerStats.inkCounter);
+        Engine.Run(1.1f);
+        Assert.Equal(4f, controller.playerSpeed);
+        Assert.Equal(4f, Camera.main.GetComponent<Rigidbody2D>().velocity.x);
+    }
+
+    [Fact]
+    public void ToxicBubbleShowsNearPoeInvertsHisGravityAndGoesBehindHim()
+    {
+        Level(setup: c => Aloft(c).invertedGravityLength = 1f);
+        GameObject bubble = PoolManager.Instance.GetObjectFromPool(Object.FindObjectOfType<LevelBuildingsGenerator>().toxicItemPrefab, poe.transform.position + new Vector3(4.5f, 5f, 0f));
+        Engine.Step();
+        ToxicBubblePositioner positioner = bubble.GetComponentInChildren<ToxicBubblePositioner>();
+        Assert.True(positioner.smoke.activeSelf);
+        Assert.True(positioner.colliderAnimator.enabled);
+
+        Touch(GameObject.FindGameObjectWithTag("ToxicBubble"));
+        Assert.Equal(-1f, body.gravityScale);
+        Assert.True(controller.dizzyHead.activeSelf);
+        Assert.True(controller.IsInvertedSpeedActive);
+        Engine.Run(1.1f);
+        Assert.False(controller.IsInvertedSpeedActive);
+        Assert.Equal(1f, body.gravityScale);
+
+        bubble.transform.position = poe.transform.position - new Vector3(3.5f, 0f, 0f);
+        Engine.Step();
+        Assert.False(bubble.activeSelf);
+    }
+
+    [Fact]
+    public void SpeedReducerSlowsPoeUntilHeLeavesIt()
+    {
+        Level();
+        GameObject reducer = new GameObject("SpeedReducer") { tag = "SpeedReducer" };
+        LevelScene.Box(reducer, 1f, 1f, true);
+        Touch(reducer);
+        Assert.Equal(3.4f, controller.playerSpeed, 3);
+        Assert.True(controller.poeAnimator.GetBool("LowSpeed"));
+        Engine.Step();
+        Assert.Equal(3.4f, Camera.main.GetComponent<Rigidbody2D>().velocity.x, 3);
+        reducer.transform.position += new Vector3(0f, 20f, 0f);
+        Engine.Step();
+        Assert.Equal(4f, controller.playerSpeed);
+        Assert.False(controller.poeAnimator.GetBool("LowSpeed"));
+    }
+
+    [Fact]
+    public void FishCountsForChapterTotalAndLevelAndPlacesTheNextItem()
+    {
+        Level();
+        PlayerStatsManager stats = PlayerStatsManager.Instance;
+        stats.playerStats.fishesChapter0 = 15;
+        stats.fishesInLevel[0].fishesInLevel[0] = 2;
+        Touch(PoolManager.Instance.GetObjectFromPool(ItemsPoolManager.Instance.fishPrefab, poe.transform.position).transform.GetChild(0).gameObject);
+        Assert.Equal(15, stats.playerStats.fishesChapter0);
+        Assert.Equal(1, stats.playerStats.fishesCounter);
+        Assert.Equal(3, Load<_FishesInLevel[]>("/FishesInLevels.json")[0].fishesInLevel[0]);
+        float nextItemX = LevelItemsGenerator.Instance.horizontalItemPositions[3];
+        Assert.Contains(Object.FindObjectsOfType<BoxCollider2D>(), c => c.name.EndsWith("Item") && c.transform.parent.position.x == nextItemX);
+
+        Touch(PoolManager.Instance.GetObjectFromPool(ItemsPoolManager.Instance.fishPrefab, poe.transform.position).transform.GetChild(0).gameObject);
+        Assert.Equal(3, stats.fishesInLevel[0].fishesInLevel[0]);
+        Assert.Equal(2, stats.playerStats.fishesCounter);
+
+        // A fish that lands on something else moves to a free height.
+        GameObject fish = PoolManager.Instance.GetObjectFromPool(ItemsPoolManager.Instance.fishPrefab, new Vector3(40f, 6.15f, 2f));
+        GameObject other = new GameObject("Other");
+        LevelScene.Box(other, 1f, 1f, true);
+        other.transform.position = fish.transform.position;
+        Engine.Step();
+        Assert.InRange(fish.transform.GetChild(0).position.y, 3.5f, 5.5f);
     }
 }
