@@ -400,4 +400,140 @@ public class LevelTests : Host
         Engine.Step();
         Assert.InRange(fish.transform.GetChild(0).position.y, 3.5f, 5.5f);
     }
+
+    [Fact]
+    public void RedDeathAppearsBehindPoeAtTheSetShareOfLettersAndGoesWhenFar()
+    {
+        Level(setup: c => Aloft(c));
+        RedDeadController redDeath = Object.FindObjectOfType<RedDeadController>();
+        for (int i = 0; i < 5; i++)
+            LevelItemsGenerator.Instance.SpawnNextLetter();
+        Assert.False(redDeath.IsRedDeadActive);
+        LevelItemsGenerator.Instance.SpawnNextLetter();
+        Assert.True(redDeath.IsRedDeadActive);
+        Assert.True(redDeath.redDead.activeSelf);
+        Assert.Equal(poe.transform.position.x - 2f, redDeath.transform.position.x, 3);
+        Assert.True(controller.poeAnimator.GetBool("Lookback"));
+        Assert.Contains(SoundManager.Instance.fxAudioSources, s => s.isPlaying && s.clip.name == "RedDeadAppear");
+        Engine.Step();
+        Assert.Equal(controller.playerSpeed, redDeath.GetComponent<Rigidbody2D>().velocity.x);
+
+        Engine.Run(4.1f);
+        Assert.True(redDeath.redDeadScream.activeSelf || redDeath.redDeadIddle.activeSelf && SoundManager.Instance.fxAudioSources.Any(s => s.clip != null && s.clip.name.StartsWith("Scream")));
+        Assert.Contains(SoundManager.Instance.fxAudioSources, s => s.clip != null && s.clip.name.StartsWith("Scream"));
+
+        redDeath.transform.position = poe.transform.position - new Vector3(4f, 0f, 0f);
+        Engine.Step();
+        Assert.False(redDeath.IsRedDeadActive);
+        Assert.False(redDeath.redDead.activeSelf);
+    }
+
+    [Fact]
+    public void RedDeathAppearsWhenPoeStaysSlowed()
+    {
+        Level(setup: c => Aloft(c));
+        RedDeadController redDeath = Object.FindObjectOfType<RedDeadController>();
+        GameObject reducer = new GameObject("SpeedReducer") { tag = "SpeedReducer" };
+        LevelScene.Box(reducer, 100f, 100f, true);
+        reducer.transform.position = poe.transform.position;
+        Engine.Run(1.4f);
+        Assert.False(redDeath.IsRedDeadActive);
+        Engine.Run(0.2f);
+        Assert.True(redDeath.IsRedDeadActive);
+    }
+
+    [Fact]
+    public void MineKillsPoeAndTheLevelLoadsAgain()
+    {
+        Level(1);
+        PlayerPrefs.SetFloat("MusicTime", 0f);
+        PlayerStatsManager.Instance.playerStats.inkCounter = 2;
+        var loaded = new System.Collections.Generic.List<string>();
+        SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+        Vector3 place = poe.transform.position;
+        Touch(PoolManager.Instance.GetObjectFromPool(ItemsPoolManager.Instance.minePrefab, place).transform.GetChild(0).gameObject);
+
+        Assert.False(poe.activeSelf);
+        Assert.False(GameManager.Instance.IsGameActive);
+        GameObject death = GameObject.Find("DeathPoe(Clone)");
+        Assert.InRange(death.transform.position.x, place.x, place.x + 0.2f);
+        Assert.NotNull(GameObject.Find("MineExplosion(Clone)"));
+        Assert.Contains(SoundManager.Instance.fxAudioSources, s => s.isPlaying && s.clip.name == "PoeDeath");
+        Assert.Contains(SoundManager.Instance.fxAudioSources, s => s.isPlaying && s.clip.name == "MineBlast");
+
+        Engine.Run(1.05f);
+        Assert.Null(GameObject.Find("Pause"));
+        Assert.True(GameObject.Find("BlackFadeOut").GetComponent<Animator>().enabled);
+        Assert.True(PlayerPrefs.GetFloat("MusicTime") > 3f);
+        Assert.Equal(2, Load<_PlayerStats>("/PlayerStats.json").inkCounter);
+        Assert.Same(SoundManager.Instance.mutedVolumeSnapshot, SoundManager.Instance.mainAudioMixer.currentSnapshot);
+        Assert.Empty(loaded);
+        Engine.Run(0.8f);
+        Assert.Equal(new[] { "LevelParis" }, loaded);
+    }
+
+    [Theory]
+    [InlineData("RedDead", true)]
+    [InlineData("BossTrap", true)]
+    [InlineData("Building", false)]
+    public void RedDeathTrapsAndBuildingsKillPoe(string tag, bool trigger)
+    {
+        Level();
+        GameObject killer = new GameObject("Killer") { tag = tag };
+        LevelScene.Box(killer, 1f, 1f, trigger);
+        Touch(killer);
+        Assert.False(poe.activeSelf);
+        Assert.False(GameManager.Instance.IsGameActive);
+    }
+
+    [Fact]
+    public void PauseStopsTimeAndSoundsAndResumeBringsThemBack()
+    {
+        Level();
+        PauseManager pause = Object.FindObjectOfType<PauseManager>();
+        poe.GetComponent<AudioSource>().clip = controller.poeUpSound;
+        poe.GetComponent<AudioSource>().Play();
+        Time.timeScale = 1.3f;
+        pause.PauseGame();
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(poe.GetComponent<AudioSource>().isPlaying);
+        Assert.False(SoundManager.Instance.GetMusicAudioSource().isPlaying);
+        Vector3 position = poe.transform.position;
+        Engine.Run(1f);
+        Assert.Equal(position, poe.transform.position);
+
+        pause.ResumeGame();
+        Assert.Equal(1.3f, Time.timeScale);
+        Assert.True(SoundManager.Instance.GetMusicAudioSource().isPlaying);
+        GameManager.Instance.PauseGame();
+        Assert.Equal(0f, Time.timeScale);
+    }
+
+    [Theory]
+    [InlineData("TOWER", true)]
+    [InlineData("TOW_ _ ", false)]
+    public void EndWallEndsTheLevelAndLoadsTheScore(string collected, bool won)
+    {
+        Level(setup: c => Aloft(c));
+        PlayerStatsManager.Instance.WordPickedUpByPlayer = collected;
+        GameObject wall = PoolManager.Instance.GetObjectFromPool(ItemsPoolManager.Instance.levelEndWallPrefab, poe.transform.position + new Vector3(3f, 0f, 0f));
+        Engine.Step();
+        Touch(wall);
+
+        Assert.True(GameManager.Instance.IsLevelGenerationEnded);
+        Assert.False(poe.GetComponent<Collider2D>().enabled);
+        Assert.True(GameObject.Find("WhiteFadeOut").GetComponent<Animator>().enabled);
+        AudioSource persistent = MenusMusicManager.Instance.menusButtonsAudioSource;
+        Assert.Equal(won, persistent.isPlaying && persistent.clip.name == "Victory");
+        Engine.Run(0.2f);
+        Assert.True(GameManager.Instance.IsGameActive);
+        Engine.Run(0.1f);
+        Assert.False(GameManager.Instance.IsGameActive);
+        Engine.Step();
+        Assert.Equal(Vector2.zero, Camera.main.GetComponent<Rigidbody2D>().velocity);
+        Engine.Run(1.2f);
+        Assert.Equal("LevelParis", SceneManager.GetActiveScene().name);
+        Engine.Run(0.2f);
+        Assert.Equal("ScoreLevel", SceneManager.GetActiveScene().name);
+    }
 }

@@ -172,11 +172,16 @@ namespace UnityEngine
                     Send(b, "OnTriggerExit2D", a);
                 }
             }
-            foreach ((Collider2D a, Collider2D b) in touching.Where(p => !contacts.Contains(p)).ToList())
+            foreach ((Collider2D first, Collider2D second) in touching.Where(p => !contacts.Contains(p)).ToList())
             {
-                contacts.Add((a, b));
+                contacts.Add((first, second));
+                (Collider2D a, Collider2D b) = (first, second);
                 if (a.isTrigger || b.isTrigger)
                 {
+                    // The trigger's side hears first, so that an item sees the game as it was
+                    // before its toucher reacts.
+                    if (!a.isTrigger)
+                        (a, b) = (b, a);
                     Send(a, "OnTriggerEnter2D", b);
                     Send(b, "OnTriggerEnter2D", a);
                 }
