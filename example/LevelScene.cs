@@ -29,54 +29,9 @@ public static class LevelScene
 
     public static void Build()
     {
-        var mixer = new AudioMixer();
-        Make<SoundManager>("SoundManager", s =>
-        {
-            s.mainAudioMixer = mixer;
-            s.normalVolumeSnapshot = new AudioMixerSnapshot { name = "Normal", audioMixer = mixer };
-            s.mutedVolumeSnapshot = new AudioMixerSnapshot { name = "Muted", audioMixer = mixer };
-        });
-        Make<GameSceneManager>("GameSceneManager");
-        Make<PoolManager>("PoolManager");
-
-        // The camera, with the Cleaner trigger behind it.
-        GameObject camera = Inactive("Main Camera", "MainCamera");
-        camera.AddComponent<Camera>();
-        camera.AddComponent<Rigidbody2D>().gravityScale = 0f;
-        camera.AddComponent<CameraController>();
-        GameObject cleaner = Inactive("Cleaner", "Cleaner", camera.transform);
-        cleaner.SetActive(true);
-        cleaner.transform.localPosition = new Vector3(-12f, 0f, 0f);
-        Box(cleaner, 1f, 40f, true);
-        camera.SetActive(true);
-
-        // Poe, with his animators and effect objects.
-        GameObject poe = Inactive("Poe", "Player");
-        poe.transform.position = new Vector3(-4f, 1f, 0f);
-        poe.AddComponent<Rigidbody2D>();
-        Box(poe, 0.8f, 0.8f, false);
-        poe.AddComponent<AudioSource>();
-        PoeController controller = poe.AddComponent<PoeController>();
-        controller.poeAnimator = Inactive("PoeAnimation", "Untagged", poe.transform, true).AddComponent<Animator>();
-        controller.poeContentAnimator = Inactive("PoeContent", "Untagged", poe.transform, true).AddComponent<Animator>();
-        controller.dizzyHead = Inactive("DizzyHead", "Untagged", poe.transform);
-        controller.greenLaudano = Inactive("GreenLaudano", "Untagged", poe.transform);
-        controller.dizzyCanvas = Inactive("DizzyCanvas", "Untagged", poe.transform);
-        controller.featherSmoke = Inactive("FeatherSmoke", "Untagged", poe.transform);
-        controller.deathPoeSound = Sound("PoeDeath");
-        controller.poeUpSound = Clip("PoeUp", 0.3f);
-        poe.SetActive(true);
-
-        GameObject wordPanel = Inactive("WordToComplete", "Untagged");
-        Text wordText = wordPanel.AddComponent<Text>();
-        Make<GameplayMusicPlayer>("GameplayMusicPlayer", g => g.bossesSounds = new[] { Sound("LevelMusic", 90f) });
+        BuildFlight();
+        Text wordText = GameManager.Instance.textWordToComplete.GetComponent<Text>();
         Make<WordManager>("WordManager", w => w.textWordToComplete = wordText);
-        Make<GameManager>("GameManager", g =>
-        {
-            g.textWordToComplete = wordPanel;
-            g.startCountdownText = Inactive("Countdown", "Untagged", null, true).AddComponent<Text>();
-            g.countdownSound = Sound("Countdown", 3f);
-        });
 
         // The items, their effects and the end wall.
         GameObject letter = Item("Letter", "Letter", false);
@@ -164,6 +119,62 @@ public static class LevelScene
             b.toxicItemPrefab = ToxicBubble();
         });
 
+    }
+
+    /// <summary>
+    /// What every level scene holds, boss levels too: the scene's managers, the camera, Poe, the
+    /// countdown and music, the pause and the fades.
+    /// </summary>
+    public static void BuildFlight()
+    {
+        var mixer = new AudioMixer();
+        Make<SoundManager>("SoundManager", s =>
+        {
+            s.mainAudioMixer = mixer;
+            s.normalVolumeSnapshot = new AudioMixerSnapshot { name = "Normal", audioMixer = mixer };
+            s.mutedVolumeSnapshot = new AudioMixerSnapshot { name = "Muted", audioMixer = mixer };
+        });
+        Make<GameSceneManager>("GameSceneManager");
+        Make<PoolManager>("PoolManager");
+
+        // The camera, with the Cleaner trigger behind it.
+        GameObject camera = Inactive("Main Camera", "MainCamera");
+        camera.AddComponent<Camera>();
+        camera.AddComponent<Rigidbody2D>().gravityScale = 0f;
+        camera.AddComponent<CameraController>();
+        GameObject cleaner = Inactive("Cleaner", "Cleaner", camera.transform);
+        cleaner.SetActive(true);
+        cleaner.transform.localPosition = new Vector3(-12f, 0f, 0f);
+        Box(cleaner, 1f, 40f, true);
+        camera.SetActive(true);
+
+        // Poe, with his animators and effect objects.
+        GameObject poe = Inactive("Poe", "Player");
+        poe.transform.position = new Vector3(-4f, 1f, 0f);
+        poe.AddComponent<Rigidbody2D>();
+        Box(poe, 0.8f, 0.8f, false);
+        poe.AddComponent<AudioSource>();
+        PoeController controller = poe.AddComponent<PoeController>();
+        controller.poeAnimator = Inactive("PoeAnimation", "Untagged", poe.transform, true).AddComponent<Animator>();
+        controller.poeContentAnimator = Inactive("PoeContent", "Untagged", poe.transform, true).AddComponent<Animator>();
+        controller.dizzyHead = Inactive("DizzyHead", "Untagged", poe.transform);
+        controller.greenLaudano = Inactive("GreenLaudano", "Untagged", poe.transform);
+        controller.dizzyCanvas = Inactive("DizzyCanvas", "Untagged", poe.transform);
+        controller.featherSmoke = Inactive("FeatherSmoke", "Untagged", poe.transform);
+        controller.deathPoeSound = Sound("PoeDeath");
+        controller.poeUpSound = Clip("PoeUp", 0.3f);
+        poe.SetActive(true);
+
+        GameObject wordPanel = Inactive("WordToComplete", "Untagged");
+        Text wordText = wordPanel.AddComponent<Text>();
+        Make<GameplayMusicPlayer>("GameplayMusicPlayer", g => g.bossesSounds = new[] { Sound("LevelMusic", 90f) });
+        Make<GameManager>("GameManager", g =>
+        {
+            g.textWordToComplete = wordPanel;
+            g.startCountdownText = Inactive("Countdown", "Untagged", null, true).AddComponent<Text>();
+            g.countdownSound = Sound("Countdown", 3f);
+        });
+
         Make<PauseManager>("Pause");
         Inactive("BlackFadeOut", "Untagged", null, true).AddComponent<Animator>().enabled = false;
         Inactive("WhiteFadeOut", "Untagged", null, true).AddComponent<Animator>().enabled = false;
@@ -208,7 +219,7 @@ public static class LevelScene
     /// <summary>
     /// An item whose child holds its tag, collider and body, as parentGO expects.
     /// </summary>
-    private static GameObject Item(string name, string tag, bool withChild)
+    public static GameObject Item(string name, string tag, bool withChild)
     {
         GameObject root = Inactive(name, withChild ? "Untagged" : tag);
         GameObject holder = withChild ? Inactive(name + "Item", tag, root.transform, true) : root;
@@ -217,7 +228,7 @@ public static class LevelScene
         return root;
     }
 
-    private static GameObject Effect(string name)
+    public static GameObject Effect(string name)
     {
         GameObject effect = Inactive(name, "Untagged");
         effect.AddComponent<Animator>();

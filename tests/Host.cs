@@ -47,7 +47,7 @@ public abstract class Host : IDisposable
         var go = new GameObject(name);
         go.SetActive(false);
         if (parent != null)
-            go.transform.parent = parent;
+            go.transform.SetParent(parent, false);
         T component = go.AddComponent<T>();
         setup?.Invoke(component);
         go.SetActive(true);

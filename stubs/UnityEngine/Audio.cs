@@ -23,12 +23,28 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
+        private AudioClip currentClip;
         public float volume = 1f;
         public bool loop;
         public bool playOnAwake = true;
         public float time;
         private bool playing;
+
+        /// <summary>
+        /// Another clip stops the source and rewinds it.
+        /// </summary>
+        public AudioClip clip
+        {
+            get { return currentClip; }
+            set
+            {
+                if (value == currentClip)
+                    return;
+                currentClip = value;
+                playing = false;
+                time = 0f;
+            }
+        }
 
         public bool isPlaying
         {
