@@ -121,8 +121,11 @@ public class MenuScreensTests : Host
         Assert.InRange(shown, 3, 10);
 
         // Each reuse runs its animation length again before it goes off.
-        GameObject item = random.animationItems[0];
-        item.SetActive(false);
+        GameObject item = new GameObject("Effect");
+        item.AddComponent<Animator>();
+        item.AddComponent<AutoOffItem>();
+        Engine.Run(1.05f);
+        Assert.False(item.activeSelf);
         item.SetActive(true);
         Engine.Run(0.9f);
         Assert.True(item.activeSelf);
