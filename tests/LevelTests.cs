@@ -244,6 +244,12 @@ public class LevelTests : Host
         cleaner.transform.position = building.transform.position;
         Engine.Step();
         Assert.False(building.activeSelf);
+
+        // After the last letter the end wall comes, past the last letter's place.
+        Assert.Null(GameObject.Find("EndLevelWall(Clone)"));
+        while (!GameManager.Instance.IsLevelGenerationEnded)
+            LevelItemsGenerator.Instance.SpawnNextLetter();
+        Assert.Equal(LevelItemsGenerator.Instance.horizontalLettersPositions[15] + 2.5f, GameObject.Find("EndLevelWall(Clone)").transform.position.x);
     }
 
     private GameObject Letter(string text)
@@ -308,6 +314,7 @@ public class LevelTests : Host
         copy.GetComponent<LetterSettings>().textMesh.text = "T";
         Touch(needed);
         Assert.Equal(Color.white, copy.GetComponentInChildren<TextMesh>().color);
+        Assert.All(Active("Letter"), l => Assert.Equal(WordManager.Instance.GetLetterColor(l.GetComponentInChildren<TextMesh>().text), l.GetComponentInChildren<TextMesh>().color));
         Engine.Run(2.1f);
         Assert.False(GameManager.Instance.IsLaudanoActive);
         Assert.False(controller.greenLaudano.activeSelf);
