@@ -38,16 +38,7 @@ public class SaveFilesTests : Host
     [Fact]
     public void FirstStartWritesEveryFileInTheSystemLanguage()
     {
-        CultureInfo culture = CultureInfo.CurrentUICulture;
-        CultureInfo.CurrentUICulture = new CultureInfo("es-ES");
-        try
-        {
-            FirstStart();
-        }
-        finally
-        {
-            CultureInfo.CurrentUICulture = culture;
-        }
+        FirstStartIn("es-ES");
 
         foreach (string file in files)
             Assert.True(File.ReadAllText(Path.Combine(folder, file)).All(char.IsDigit), file);
@@ -64,16 +55,7 @@ public class SaveFilesTests : Host
     [Fact]
     public void LaterStartAppliesSavedLanguageAndRemakesOnlyMissingFiles()
     {
-        CultureInfo culture = CultureInfo.CurrentUICulture;
-        CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
-        try
-        {
-            FirstStart();
-        }
-        finally
-        {
-            CultureInfo.CurrentUICulture = culture;
-        }
+        FirstStartIn("fr-FR");
         Assert.Equal("English", LocalizationManager.CurrentLanguage);
         DataManager.Instance.SaveJSON("/PlayerSettings.json", StringSerializationAPI.Serialize(typeof(_PlayerSettings), new _PlayerSettings { systemLanguage = "Spanish", systemSound = false }));
         var stats = Load<_PlayerStats>("/PlayerStats.json");
@@ -171,6 +153,20 @@ public class SaveFilesTests : Host
         dropdown.onValueChanged.Invoke(-1);
         Assert.Equal("English", LocalizationManager.CurrentLanguage);
         Assert.Equal(0, dropdown.value);
+    }
+
+    private void FirstStartIn(string cultureName)
+    {
+        CultureInfo culture = CultureInfo.CurrentUICulture;
+        CultureInfo.CurrentUICulture = new CultureInfo(cultureName);
+        try
+        {
+            FirstStart();
+        }
+        finally
+        {
+            CultureInfo.CurrentUICulture = culture;
+        }
     }
 
     private PlayerSettingsManager Options()
