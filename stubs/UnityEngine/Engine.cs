@@ -162,19 +162,14 @@ namespace UnityEngine
 
         internal static void Activate(Component component)
         {
-            if (awoken.Add(component))
-            {
-                component.OnEngineAwake();
-                if (component is MonoBehaviour)
-                    Call(component, "Awake");
-            }
+            if (awoken.Add(component) && component is MonoBehaviour)
+                Call(component, "Awake");
             if (!component.destroyed && component.gameObject.activeInHierarchy && (!(component is Behaviour b) || b.enabled))
                 Enable(component);
         }
 
         internal static void Enable(Component component)
         {
-            component.OnEngineEnable();
             if (component is MonoBehaviour behaviour)
             {
                 Call(behaviour, "OnEnable");
@@ -185,12 +180,8 @@ namespace UnityEngine
 
         internal static void Deactivate(Component component, bool destroying)
         {
-            if (!(component is Behaviour b) || b.enabled)
-            {
-                component.OnEngineDisable();
-                if (component is MonoBehaviour)
-                    Call(component, "OnDisable");
-            }
+            if (component is MonoBehaviour behaviour && behaviour.enabled)
+                Call(component, "OnDisable");
             if (destroying && awoken.Contains(component) && component is MonoBehaviour)
                 Call(component, "OnDestroy");
         }

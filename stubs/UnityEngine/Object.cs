@@ -234,11 +234,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(type.IsInstanceOfType);
-        }
-
         public T GetComponentInChildren<T>()
         {
             if (!activeInHierarchy)
@@ -339,19 +334,6 @@ namespace UnityEngine
         {
             gameObject.SendMessage(methodName, value);
         }
-
-        // Stand-in hooks for the engine's own components.
-        internal virtual void OnEngineAwake()
-        {
-        }
-
-        internal virtual void OnEngineEnable()
-        {
-        }
-
-        internal virtual void OnEngineDisable()
-        {
-        }
     }
 
     public class Behaviour : Component
@@ -424,12 +406,6 @@ namespace UnityEngine
         {
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
             set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return rotation; }
-            set { rotation = value; }
         }
 
         /// <summary>

@@ -35,7 +35,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject { get; internal set; }
-        public Collider2D collider { get; internal set; }
     }
 
     public class Rigidbody2D : Component
@@ -187,8 +186,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Send(a, "OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject, collider = b });
-                    Send(b, "OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject, collider = a });
+                    Send(a, "OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject });
+                    Send(b, "OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject });
                 }
             }
         }
