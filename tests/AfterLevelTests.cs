@@ -9,11 +9,6 @@ public class AfterLevelTests : Host
     private AchievementsWinner achievements;
     private DupinWinner dupin;
 
-    private static GameObject[] Objects(string name, int count)
-    {
-        return Enumerable.Range(0, count).Select(i => new GameObject(name + i)).ToArray();
-    }
-
     private static GameObject Hidden(string name, bool animated = false)
     {
         var go = new GameObject(name);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using I2.Loc;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,16 @@ public abstract class Host : IDisposable
         setup?.Invoke(component);
         go.SetActive(true);
         return component;
+    }
+
+    protected static GameObject[] Objects(string name, int count, Transform parent = null)
+    {
+        return Enumerable.Range(0, count).Select(i =>
+        {
+            var go = new GameObject(name + i);
+            go.transform.SetParent(parent, false);
+            return go;
+        }).ToArray();
     }
 
     protected static Sound Sound(string name, float seconds = 1f)

@@ -6,16 +6,6 @@ using Xunit;
 
 public class MenuScreensTests : Host
 {
-    private static GameObject[] Objects(string name, int count, Transform parent = null)
-    {
-        return Enumerable.Range(0, count).Select(i =>
-        {
-            var go = new GameObject(name + i);
-            go.transform.SetParent(parent, false);
-            return go;
-        }).ToArray();
-    }
-
     private static Text Label(string name)
     {
         return new GameObject(name).AddComponent<Text>();

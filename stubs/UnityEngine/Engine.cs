@@ -265,8 +265,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Destroys every object, persistent ones too, and resets time and the active scene.
-        /// PlayerPrefs and files stay.
+        /// Destroys every object, persistent ones too, and resets time, the active scene and its
+        /// sceneLoaded listeners. PlayerPrefs and files stay.
         /// </summary>
         public static void Reset()
         {

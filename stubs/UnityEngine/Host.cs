@@ -343,6 +343,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
+            sceneLoaded = null;
             activeScene = "";
             pendingScene = null;
             pendingOperation = null;
