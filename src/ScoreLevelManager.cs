@@ -87,9 +87,9 @@ public class ScoreLevelManager : MonoBehaviour {
             } 
             #endregion
 
-            // Progress is added when the level index is not above the stored progress for this
-            // chapter. Level 2 with progress 2 adds; level 3 with progress 2 does not.
-            if (PlayerStatsManager.Instance.CurrentLevelOfChapter <= GetCurrenLevelInCurrentChapter()) {
+            // Progress is added only when the level index equals the stored progress for this
+            // chapter, the newest level unlocked. Level 2 with progress 2 adds; levels 1 and 3 do not.
+            if (PlayerStatsManager.Instance.CurrentLevelOfChapter == GetCurrenLevelInCurrentChapter()) {
                 PlayerStatsManager.Instance.AddProgressToCurrentChapter();
             }
 

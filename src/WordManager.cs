@@ -107,6 +107,7 @@ public class WordManager : MonoBehaviour {
     /// </summary>
     private void CheckLettersOfWord() {
         lettersList.Clear();
+        PlayerStatsManager.Instance.WordPickedUpByPlayer = string.Empty;
         char[] l = word.ToCharArray();
 
         for (int i = 0; i < l.Length; i++) {

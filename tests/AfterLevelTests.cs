@@ -160,6 +160,14 @@ public class AfterLevelTests : Host
         PlayerStatsManager.Instance.playerStats.achievemenents[0] = true;
         Score("CASTLE");
         Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("Analytics level_complete"));
+
+        Engine.Reset();
+        Screen(1, 0);
+        PlayerStatsManager.Instance.playerStats.progressChapter1 = 4;
+        PlayerStatsManager.Instance.playerStats.unlockedChapters = 1;
+        Score("FOG");
+        Assert.Equal(4, PlayerStatsManager.Instance.playerStats.progressChapter1);
+        Assert.Equal(1, PlayerStatsManager.Instance.playerStats.unlockedChapters);
     }
 
     [Theory]

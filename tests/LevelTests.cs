@@ -477,6 +477,9 @@ public class LevelTests : Host
         Assert.Empty(loaded);
         Engine.Run(0.8f);
         Assert.Equal(new[] { "LevelParis" }, loaded);
+        LevelScene.Build();
+        Engine.Step();
+        Assert.Equal(WordManager.Instance.textWordToComplete.text, PlayerStatsManager.Instance.WordPickedUpByPlayer);
     }
 
     [Theory]
