@@ -101,7 +101,7 @@ public static class LevelScene
         {
             b.currentLevel = LevelBuildingsGenerator.Level.Paris;
             b.numberOfBuildingsByType = 3;
-            b.poolSizeByBuilding = 4;
+            b.poolSizeByBuilding = 8;
             float[] widths = { 2.15f, 4.45f, 3.3f };
             for (int i = 0; i < widths.Length; i++)
             {
@@ -113,7 +113,8 @@ public static class LevelScene
             for (int i = 0; i < 3; i++)
             {
                 b.trapPrefabs[i] = Inactive("Trap" + i, "Building");
-                Box(b.trapPrefabs[i], 0.8f, 0.8f, false);
+                // Spans the roof from just left of the building, so the Cleaner reaches it first.
+                Box(b.trapPrefabs[i], 3f, 0.8f, false);
                 b.trapPrefabs[i].AddComponent<BuildingTrapSettings>().parentGO = b.trapPrefabs[i];
             }
             b.toxicItemPrefab = ToxicBubble();

@@ -179,6 +179,21 @@ public class LevelTests : Host
     }
 
     [Fact]
+    public void CleanerTakesTheTrapsOffAndBuildingsInPlayStayEdgeToEdge()
+    {
+        Level(setup: c => c.GetComponent<Collider2D>().enabled = false);
+        var buildings = GameObject.Find("Buildings").transform.Cast<Transform>().ToList();
+        for (int i = 0; i < 160; i++)
+        {
+            Engine.Run(0.25f);
+            var inPlay = buildings.Where(b => b.gameObject.activeSelf).OrderBy(b => b.position.x).ToList();
+            Assert.All(inPlay.Zip(inPlay.Skip(1)), p => Assert.Equal(p.First.position.x + p.First.GetComponent<BuildingSettings>().width, p.Second.position.x, 2));
+        }
+        Assert.True(poe.activeSelf);
+        Assert.DoesNotContain(buildings, b => !b.gameObject.activeSelf && b.Cast<Transform>().Any(t => t.GetComponent<BuildingTrapSettings>() != null));
+    }
+
+    [Fact]
     public void ToxicBubblesSitOnBuildingsWithoutTraps()
     {
         Level(runCountdown: false);
