@@ -135,7 +135,7 @@ public class SoundManager : MonoBehaviour
     {
         normalVolumeSnapshot.TransitionTo(gameplaySoundOnOffTransitionTime);
 
-        // Play resumes paused sources and also restarts stopped ones that still hold a clip.
+        // Resumes paused sources; finished ones stay stopped.
         ResumeAudioSources();
     }
 
@@ -172,10 +172,16 @@ public class SoundManager : MonoBehaviour
     private void ResumeAudioSources()
     {
         for (int i = 0; i < musicAudioSources.Count; i++)
-            musicAudioSources[i].Play();
+            musicAudioSources[i].UnPause();
         
+        // A looping effect assigned while muted starts; a finished effect is not played again.
         for (int i = 0; i < fxAudioSources.Count; i++)
-            fxAudioSources[i].Play();
+        {
+            if (fxAudioSources[i].loop && fxAudioSources[i].clip != null && !fxAudioSources[i].isPlaying)
+                fxAudioSources[i].Play();
+            else
+                fxAudioSources[i].UnPause();
+        }
     }
 
     private void CheckGlobalSound()
@@ -244,7 +250,8 @@ public class SoundManager : MonoBehaviour
         source.loop = sound.loop;
         source.clip = sound.clip;
 
-        // While muted, the clip is assigned but not played; ResumeAudioSources plays it later.
+        // While muted, the clip is assigned but not played; ResumeAudioSources plays it later if it
+        // loops.
         if (!isGlobalSoundDisabled)
         {
             if (sound.fadeIn > 0)
@@ -259,7 +266,7 @@ public class SoundManager : MonoBehaviour
         }
         else
         {
-            source.volume = 0;
+            source.volume = sound.volume;
         }
     }
 

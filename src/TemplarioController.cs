@@ -152,6 +152,7 @@ public class TemplarioController : MonoBehaviour
 
         // Each call subtracts 1 s from the planned time, which then becomes the wait before the
         // attack starts.
+        StartCoroutine(SetTrapsCoroutine(firstTrap - 1.0f));
         StartCoroutine(SetTrapsCoroutine(secondTrap - 1.0f));
         StartCoroutine(SecondPartOfLevelCoroutine());
     }

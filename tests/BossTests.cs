@@ -302,7 +302,10 @@ public class BossTests : Host
         AssertTimelineAndWall(boss.screenRedEffect);
         Assert.True(lightning && warned && inverted);
         Assert.False(boss.rayoCollider.activeSelf);
-        Assert.All(TrapsByWave(1.45f), wave =>
+        // Part one's two attacks place two spikes each; they may overlap, so the lanes are checked
+        // for the later parts' attacks.
+        Assert.Equal(4, placed.Count(p => p.time < 11f));
+        Assert.All(TrapsByWave(1.45f).Where((wave, i) => waves[i] > 11f), wave =>
         {
             Assert.Equal(2, wave.Count);
             Assert.NotSame(wave[0].lane, wave[1].lane);

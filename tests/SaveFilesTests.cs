@@ -81,8 +81,10 @@ public class SaveFilesTests : Host
         PlayerPrefs.SetFloat("MusicTime", 3f);
         Make<GameSceneManager>("GameSceneManager");
         PlayerSettingsManager options = Options();
+        options.ChangeLanguage("Spanish");
 
         options.DeleteAllPlayerData();
+        Assert.Equal(Color.green, options.textEnglish.color);
         Engine.Step();
 
         Assert.Equal(0f, PlayerPrefs.GetFloat("MusicTime"));

@@ -13,13 +13,17 @@ public class SoundTests : Host
         Assert.True(sound.isGlobalSoundDisabled);
         Assert.Same(sound.mutedVolumeSnapshot, sound.mainAudioMixer.currentSnapshot);
 
-        // While muted an effect takes its clip but stays silent until sound comes back.
+        // While muted a looping effect takes its clip but stays silent until sound comes back,
+        // then plays at its own volume.
         Sound fx = Sound("Fx", 5f);
+        fx.loop = true;
+        fx.volume = 0.7f;
         sound.PlayFxSound(fx);
         Assert.Same(fx.clip, sound.fxAudioSources[0].clip);
         Assert.False(sound.fxAudioSources[0].isPlaying);
         sound.EnableGlobalSound();
         Assert.True(sound.fxAudioSources[0].isPlaying);
+        Assert.Equal(0.7f, sound.fxAudioSources[0].volume);
     }
 
     [Fact]
@@ -85,6 +89,7 @@ public class SoundTests : Host
         SoundManager sound = MakeSoundManager();
         Engine.Step();
         sound.PlayMusic(Sound("Music", 30f));
+        sound.PlayFxSound(Sound("Finished", 0.5f));
         Engine.Run(1f);
         sound.PauseGameplaySound();
         float time = sound.GetMusicAudioSource().time;
@@ -93,6 +98,7 @@ public class SoundTests : Host
         sound.ResumeGameplaySound();
         Assert.True(sound.GetMusicAudioSource().isPlaying);
         Assert.Equal(time, sound.GetMusicAudioSource().time);
+        Assert.False(sound.fxAudioSources[0].isPlaying);
 
         sound.StopGameplaySound();
         Assert.Same(sound.mutedVolumeSnapshot, sound.mainAudioMixer.currentSnapshot);

@@ -29,6 +29,7 @@ namespace UnityEngine
         public bool playOnAwake = true;
         public float time;
         private bool playing;
+        private bool paused;
 
         /// <summary>
         /// Another clip stops the source and rewinds it.
@@ -42,6 +43,7 @@ namespace UnityEngine
                     return;
                 currentClip = value;
                 playing = false;
+                paused = false;
                 time = 0f;
             }
         }
@@ -57,6 +59,7 @@ namespace UnityEngine
         public void Play()
         {
             playing = clip != null;
+            paused = false;
         }
 
         /// <summary>
@@ -64,12 +67,23 @@ namespace UnityEngine
         /// </summary>
         public void Pause()
         {
+            paused |= playing;
             playing = false;
+        }
+
+        /// <summary>
+        /// Resumes a paused clip only; a stopped or finished one stays silent.
+        /// </summary>
+        public void UnPause()
+        {
+            if (paused)
+                Play();
         }
 
         public void Stop()
         {
             playing = false;
+            paused = false;
             time = 0f;
         }
 
