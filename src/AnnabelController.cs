@@ -41,6 +41,8 @@ public class AnnabelController : MonoBehaviour {
     const string secondSkillAnimationName = "SecondarySkill";
 
     private int currentLevelPart;
+    // Waves whose effects are still on; only the last of them to end switches them off.
+    private int activeWaves;
 
     /// <summary>
     /// Each array is indexed by the phase (0 to 2) and holds percent chances, so each needs three
@@ -59,7 +61,9 @@ public class AnnabelController : MonoBehaviour {
         CheckForPlayer();
         CreatePoolForSkills();
         DefineDelays();
-        StartCoroutine(StarLevelCoroutine());
+        // Without a player the level's timeline does not start.
+        if (enabled)
+            StartCoroutine(StarLevelCoroutine());
         SoundManager.Instance.PlayFxSound(startSound);
     }
 
@@ -244,7 +248,10 @@ public class AnnabelController : MonoBehaviour {
 
     IEnumerator StopBossEffectsCoroutine()
     {
+        activeWaves++;
         yield return stopBossEffectDelay;
+        if (--activeWaves > 0)
+            yield break;
         // Both animator flags are cleared because the skill that was used is not stored.
         bossAnimator.SetBool(firstSkillAnimationName, false);
         bossAnimator.SetBool(secondSkillAnimationName, false);

@@ -41,6 +41,8 @@ public class AutomataController : MonoBehaviour
     [Range(0, 100)] public int[] secondSkillProbabilityByPartOfLevel = new int[3];
     public float distanceToSpwanNextBossSkill = 5;
     int currentLevelPart;
+    // Waves whose effects are still on; only the last of them to end switches them off.
+    int activeWaves;
 
     void Awake()
     {
@@ -52,7 +54,9 @@ public class AutomataController : MonoBehaviour
         CheckForPlayer();
         CreatePoolForSkills();
         DefineDelays();
-        StartCoroutine(StarLevelCoroutine());
+        // Without a player the level's timeline does not start.
+        if (enabled)
+            StartCoroutine(StarLevelCoroutine());
         SoundManager.Instance.PlayFxSound(startSound);
     }
 
@@ -233,7 +237,10 @@ public class AutomataController : MonoBehaviour
     /// </summary>
     IEnumerator StopBossEffectsCoroutine()
     {
+        activeWaves++;
         yield return stopBossEffectDelay;
+        if (--activeWaves > 0)
+            yield break;
         bossAnimator.SetBool(firstSkillAnimationName, false);
         bossAnimator.SetBool(secondSkillAnimationName, false);
         screenRedEffect.SetActive(false);

@@ -58,6 +58,8 @@ public class BestiaController : MonoBehaviour
 	/// </summary>
 	public MinMaxValues[] trapsByPartOfLevel = new MinMaxValues[3];
 	private int currentLevelPart;
+	// Waves whose effects are still on; only the last of them to end switches them off.
+	private int activeWaves;
 	private List<int> freePositionsToSpawn = new List<int>();
 
 	private void Awake()
@@ -71,7 +73,9 @@ public class BestiaController : MonoBehaviour
 		CreatePoolForSkills();
 		DefineDelays();
 
-		StartCoroutine(StarLevelCoroutine());
+		// Without a player the level's timeline does not start.
+		if (enabled)
+			StartCoroutine(StarLevelCoroutine());
 
 		SoundManager.Instance.PlayFxSound(startSound);
 	}
@@ -234,7 +238,10 @@ public class BestiaController : MonoBehaviour
 
 	IEnumerator StopBossEffectsCoroutine()
 	{
+		activeWaves++;
 		yield return stopBossEffectDelay;
+		if (--activeWaves > 0)
+			yield break;
 
 		bossAnimator.SetBool(firstSkillAnimationName, false);
 

@@ -381,9 +381,8 @@ public class LevelItemsGenerator : MonoBehaviour {
 
     //Gets a random horizontal position for items in game.
     private float GetRandomHorizontalPositionForItem(int indexPosition) {
-        // Item i + 1 is placed somewhere inside its own slot, measured as an offset from zero
-        // rather than from the first item.
-        return UnityEngine.Random.Range(maxItemSeparation * (indexPosition + 1), maxItemSeparation * (indexPosition + 2));
+        // Item i + 1 is placed somewhere inside its own slot, measured from the first item.
+        return horizontalItemPositions[0] + UnityEngine.Random.Range(maxItemSeparation * (indexPosition + 1), maxItemSeparation * (indexPosition + 2));
     }
 
     //Gets a random vertical aspect position for letters on game.

@@ -50,6 +50,8 @@ public class OrangutanController : MonoBehaviour
 	public int[] repeatProbabilityByPartOfLevel = new int[3];
 	public float distanceToSpwanNextBossSkill = 2.75f;
 	private int currentLevelPart;
+	// Waves whose effects are still on; only the last of them to end switches them off.
+	private int activeWaves;
 
 	private void Awake()
 	{
@@ -62,7 +64,9 @@ public class OrangutanController : MonoBehaviour
 		CreatePoolForSkills();
 		DefineDelays();
 
-		StartCoroutine(StarLevelCoroutine());
+		// Without a player the level's timeline does not start.
+		if (enabled)
+			StartCoroutine(StarLevelCoroutine());
 
 		SoundManager.Instance.PlayFxSound(startSound);
 	}
@@ -248,7 +252,10 @@ public class OrangutanController : MonoBehaviour
 
 	IEnumerator StopBossEffectsCoroutine()
 	{
+		activeWaves++;
 		yield return stopBossEffectDelay;
+		if (--activeWaves > 0)
+			yield break;
 
 		bossAnimator.SetBool(firstSkillAnimationName, false);
 

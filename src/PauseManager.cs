@@ -17,15 +17,16 @@ public class PauseManager : MonoBehaviour
         }
         else
         {
-            // With no PoeController present the component is turned off, and PauseGame would then
-            // fail on a null audio source.
+            // With no PoeController present the component is turned off, and PauseGame has no
+            // player sound to stop.
             this.enabled = false;
         }
     }
 
     public void PauseGame()
     {
-        poeAudioSource.Stop();
+        if (poeAudioSource != null)
+            poeAudioSource.Stop();
         SoundManager.Instance.PauseGameplaySound();
         // The scale is saved before being zeroed; pausing twice would save 0 and resume would stay
         // frozen.

@@ -452,9 +452,15 @@ public class PoeController : MonoBehaviour {
 
         //Returns to normal:
         isSpeedIncreased = false;  
-        cameraController.ResetSpeedCamera();
-        // This returns to the default speed even if a slowdown is active at this moment.
-        playerSpeed = defaultSpeed;
+        // Inside a slow zone the slowdown takes over again.
+        if (isSpeedReduced) {
+            cameraController.ReduceSpeedCamera();
+            playerSpeed = defaultSpeed - percentSpeedToIncreaseAndReduce;
+        }
+        else {
+            cameraController.ResetSpeedCamera();
+            playerSpeed = defaultSpeed;
+        }
     }
 
     //Performs Laudano effects:

@@ -111,6 +111,10 @@ public class RedDeadController : MonoBehaviour
         Vector2 startingPosition = temp + new Vector2(3, 0);
 
         transform.position = startingPosition;
+        // One scream cycle at a time: an earlier one still looping is replaced.
+        StopAllCoroutines();
+        redDeadScream.SetActive(false);
+        redDeadIddle.SetActive(true);
         StartCoroutine(ShowDeadScreamCoroutine(Random.Range(2f, 4f)));
 
         isRedDeadActive = true;

@@ -66,6 +66,8 @@ public class TemplarioController : MonoBehaviour
     /// Indexes the per-part probability arrays, so it must stay within 0 to 2.
     /// </summary>
     private int currentLevelPart = 0;
+    // Waves whose effects are still on; only the last of them to end switches them off.
+    private int activeWaves;
 
     #endregion
 
@@ -78,12 +80,13 @@ public class TemplarioController : MonoBehaviour
 
 	void Start()
     {
-        // Runs before the pools and coroutines start, but disabling the component does not stop
-        // the rest of Start from running.
+        // Runs before the pools and coroutines start; disabling the component keeps the coroutines
+        // from starting.
         CheckForPlayer();
         CreatePoolForSkills();
         DefineDelays();
-        StartCoroutine(StarLevelCoroutine());
+        if (enabled)
+            StartCoroutine(StarLevelCoroutine());
         SoundManager.Instance.PlayFxSound(startSound);
     }
 
@@ -293,7 +296,10 @@ public class TemplarioController : MonoBehaviour
 
     private IEnumerator StopBossEffectsCoroutine()
     {
+        activeWaves++;
         yield return stopBossEffectDelay;
+        if (--activeWaves > 0)
+            yield break;
 
         // Both skill flags are cleared, because this coroutine does not know which skill was used.
         bossAnimator.SetBool(firstSkillAnimationName, false);

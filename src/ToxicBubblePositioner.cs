@@ -7,11 +7,14 @@ public class ToxicBubblePositioner : MonoBehaviour
     PoeController poeController;
     public bool isVisible;
     /// <summary>
-    /// This resets on every reuse from the pool so the smoke and collider are shown again.
+    /// This resets on every reuse from the pool so the smoke and collider are hidden until the
+    /// player comes near again.
     /// </summary>
     private void OnEnable()
     {
         isVisible = false;
+        smoke.SetActive(false);
+        colliderAnimator.enabled = false;
     }
     void Start()
     {

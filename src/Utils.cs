@@ -9,7 +9,7 @@ public static class Utils
     /// </summary>
     public static void ShuffleList<T>(List<T> listToShuffle)
     {
-        var provider = new RNGCryptoServiceProvider();
+        using var provider = new RNGCryptoServiceProvider();
         var n = listToShuffle.Count;
         while (n > 1)
         {
