@@ -87,8 +87,8 @@ public class PlayerSettingsManager : MonoBehaviour
     public void DeleteAllPlayerData()
     {
         FindObjectOfType<DefaultDataGenerator>().DeleteAllDataAndCreateDefault();
-        // The UI is refreshed from the regenerated defaults on disk.
-        _playerSettings = (_PlayerSettings)StringSerializationAPI.Deserialize(_playerSettings.GetType(), DataManager.Instance.LoadJSON("/PlayerSettings.json"));
-        SetUIData();
+        // The settings and UI are reloaded from the regenerated defaults on disk, as when the menu
+        // opens.
+        OnEnable();
     }
 }
