@@ -131,9 +131,9 @@ public class AESEncryption {
 	        val = byteArr[i];
 	        // Padding to three digits keeps a fixed width, so 7 becomes "007" and 42 becomes
 	        // "042".
-	        if (val < (byte)10)
+	        if (val < 10)
 	            tempStr += "00" + val.ToString();
-	        else if (val < (byte)100)
+	        else if (val < 100)
 	            tempStr += "0" + val.ToString();
 	        else
 	            tempStr += val.ToString();

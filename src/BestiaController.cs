@@ -142,7 +142,7 @@ public class BestiaController : MonoBehaviour
 
 		// Gap 3–5s. The first wave falls in 1..(13.5−gap). The third runs only if it still lands
 		// before 13.5. Example: gap 4, first 2 gives 2, 6, 10.
-		float trapsCadency = Random.Range(3f, 5f); ;
+		float trapsCadency = Random.Range(3f, 5f);
 		float firstTrapTime = Random.Range(1f, 13.5f - trapsCadency);
 		float secondTrapTime = firstTrapTime + trapsCadency;
 		float thirdTrapTime = secondTrapTime + trapsCadency;

@@ -10,7 +10,7 @@ public class FishGeneratorForBosses : MonoBehaviour
 	{
 		// Entry 4 of the current chapter's list counts fish already taken. Slots left are 3 minus
 		// that, floored at 0. Example: 1 taken enables slots 0 and 1.
-		int fishTaked = Singleton<PlayerStatsManager>.Instance.fishesInLevel[Singleton<PlayerStatsManager>.Instance.CurrentChapter].fishesInLevel[4];
+		int fishTaked = PlayerStatsManager.Instance.fishesInLevel[PlayerStatsManager.Instance.CurrentChapter].fishesInLevel[4];
 
 		int slotCount = 3 - fishTaked;
 		if (slotCount < 0) { slotCount = 0; }

@@ -26,7 +26,7 @@ public class LevelBuildingsGenerator : MonoBehaviour
     public List<GameObject> lowBuildingsPrefabs = new List<GameObject>();
     public List<GameObject> mediumBuildingsPrefabs = new List<GameObject>();
     public List<GameObject> highBuildingsPrefabs = new List<GameObject>();
-    public LevelBuildingsGenerator.Level currentLevel;
+    public Level currentLevel;
 
     [Space, Header("Level Settings:")]
     public int numberOfBuildingsByType = 12;

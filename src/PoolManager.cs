@@ -36,7 +36,7 @@ public class PoolManager : MonoBehaviour
             poolDictionary.Add(poolKey, new Queue<GameObject>());
             for (int i = 0; i < poolSize; i++)
             {
-                GameObject newObject = Instantiate(prefab) as GameObject;
+                GameObject newObject = Instantiate(prefab);
                 newObject.SetActive(false);
                 poolDictionary[poolKey].Enqueue(newObject);
                 newObject.transform.parent = parentPoolItems;

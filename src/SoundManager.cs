@@ -187,11 +187,11 @@ public class SoundManager : MonoBehaviour
     private void CheckGlobalSound()
     {
         // if exist load player settings - check global settings
-        if (Singleton<DataManager>.Instance.LoadJSON("/PlayerSettings.json") != string.Empty)
+        if (DataManager.Instance.LoadJSON("/PlayerSettings.json") != string.Empty)
         {
             _PlayerSettings playerPreferences = new _PlayerSettings();
             playerPreferences = (_PlayerSettings)StringSerializationAPI.Deserialize(
-                playerPreferences.GetType(), Singleton<DataManager>.Instance.LoadJSON("/PlayerSettings.json"));
+                playerPreferences.GetType(), DataManager.Instance.LoadJSON("/PlayerSettings.json"));
 
             // Only a saved systemSound of false turns sound off; otherwise the inspector value
             // stands.

@@ -25,7 +25,7 @@ public class ToxicBubblePositioner : MonoBehaviour
     {
         // The smoke and collider are switched on only once the player is within 5 units
         // horizontally, for example player at x=10 and bubble at x=14.
-        if(isVisible == false && poeController != false)
+        if(isVisible == false && poeController != null)
         {
             if (Mathf.Abs(poeController.transform.position.x - transform.parent.position.x) < 5f )
             {
@@ -34,7 +34,7 @@ public class ToxicBubblePositioner : MonoBehaviour
                 colliderAnimator.enabled = true;
             }
         }
-        if (poeController != false)
+        if (poeController != null)
         {
             // The whole bubble is recycled once it is more than 3 units behind the player.
             if ( transform.parent.position.x < poeController.transform.position.x -3 )
