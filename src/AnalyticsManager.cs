@@ -56,25 +56,25 @@ public class AnalyticsManager : MonoBehaviour
     {
         switch (achievementNumber)
         {
-            case 0:
+            case AchievementsEnum.TD_1:
                 return "A_Lomos";
-            case 1:
+            case AchievementsEnum.TD_2:
                 return "Avido_Lector";
-            case 2:
+            case AchievementsEnum.TD_3:
                 return "Rata_Biblioteca";
-            case 3:
+            case AchievementsEnum.LAUDANO_SMELLERS:
                 return "Adicto_Laudano";
-            case 4:
+            case AchievementsEnum.LAUDANO_FREAKS:
                 return "Laudanomaniac";
-            case 5:
+            case AchievementsEnum.FISHY_ONE:
                 return "Voy_Pesca";
-            case 6:
+            case AchievementsEnum.FISHY_TEN:
                 return "Big_Fish";
-            case 7:
+            case AchievementsEnum.INKFOLKS_ONE:
                 return "On_Fire";
-            case 8:
+            case AchievementsEnum.INKFOLKS_TEN:
                 return "Mas_Rapido";
-            case 9:
+            case AchievementsEnum.TELLTALE_HEART:
                 return "Leyenda";
         }
         return string.Empty;

@@ -62,9 +62,9 @@ public class ScoreLevelManager : MonoBehaviour {
             string[] s = ScriptLocalization.Get("Phrase_" + currentChapter + "_" + indexOfCurrentPhrase).Split("*"[0]);
             phraseText.text = s[0] + ScriptLocalization.Get("Word_" + currentChapter + "_" + indexOfCurrentPhrase) + s[1];
 
-            // Each flag index is checked before its achievement is granted, so an achievement
-            // already held is not granted again. Here index 0 guards TD_1.
-            if (!PlayerStatsManager.Instance.playerStats.achievemenents[0]) {
+            // Each flag is checked before its achievement is granted, so an achievement already
+            // held is not granted again.
+            if (!PlayerStatsManager.Instance.playerStats.achievemenents[AchievementsEnum.TD_1]) {
                 AchievementsWinner.Instance.WinAchievement(AchievementsEnum.TD_1);
             }
             #region Dupin achievmenents
@@ -127,22 +127,22 @@ public class ScoreLevelManager : MonoBehaviour {
 
         #region Achievements
         // These counter achievements are checked on both win and loss.
-        if (!PlayerStatsManager.Instance.playerStats.achievemenents[3] && PlayerStatsManager.Instance.playerStats.laudanoCounter >= 15) {
+        if (!PlayerStatsManager.Instance.playerStats.achievemenents[AchievementsEnum.LAUDANO_SMELLERS] && PlayerStatsManager.Instance.playerStats.laudanoCounter >= 15) {
             AchievementsWinner.Instance.WinAchievement(AchievementsEnum.LAUDANO_SMELLERS);
         }
-        if (!PlayerStatsManager.Instance.playerStats.achievemenents[4] && PlayerStatsManager.Instance.playerStats.laudanoCounter >= 35) {
+        if (!PlayerStatsManager.Instance.playerStats.achievemenents[AchievementsEnum.LAUDANO_FREAKS] && PlayerStatsManager.Instance.playerStats.laudanoCounter >= 35) {
             AchievementsWinner.Instance.WinAchievement(AchievementsEnum.LAUDANO_FREAKS);
         }
-        if (!PlayerStatsManager.Instance.playerStats.achievemenents[5] && PlayerStatsManager.Instance.playerStats.fishesCounter >= 15) {
+        if (!PlayerStatsManager.Instance.playerStats.achievemenents[AchievementsEnum.FISHY_ONE] && PlayerStatsManager.Instance.playerStats.fishesCounter >= 15) {
             AchievementsWinner.Instance.WinAchievement(AchievementsEnum.FISHY_ONE);
         }
-        if (!PlayerStatsManager.Instance.playerStats.achievemenents[6] && PlayerStatsManager.Instance.playerStats.fishesCounter >= 50) {
+        if (!PlayerStatsManager.Instance.playerStats.achievemenents[AchievementsEnum.FISHY_TEN] && PlayerStatsManager.Instance.playerStats.fishesCounter >= 50) {
             AchievementsWinner.Instance.WinAchievement(AchievementsEnum.FISHY_TEN);
         }
-        if (!PlayerStatsManager.Instance.playerStats.achievemenents[7] && PlayerStatsManager.Instance.playerStats.inkCounter >= 5) {
+        if (!PlayerStatsManager.Instance.playerStats.achievemenents[AchievementsEnum.INKFOLKS_ONE] && PlayerStatsManager.Instance.playerStats.inkCounter >= 5) {
             AchievementsWinner.Instance.WinAchievement(AchievementsEnum.INKFOLKS_ONE);
         }
-        if (!PlayerStatsManager.Instance.playerStats.achievemenents[8] && PlayerStatsManager.Instance.playerStats.inkCounter >= 15) {
+        if (!PlayerStatsManager.Instance.playerStats.achievemenents[AchievementsEnum.INKFOLKS_TEN] && PlayerStatsManager.Instance.playerStats.inkCounter >= 15) {
             AchievementsWinner.Instance.WinAchievement(AchievementsEnum.INKFOLKS_TEN);
         }
         // Runs once, after every WinAchievement call and report addition in this Start.

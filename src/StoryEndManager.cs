@@ -47,10 +47,10 @@ public class StoryEndManager : MonoBehaviour {
 
         SetTitleDescriptionAndImageForCurrentChapter();
 
-        if (!PlayerStatsManager.Instance.playerStats.achievemenents[1] && currentChapter == 1) {
+        if (!PlayerStatsManager.Instance.playerStats.achievemenents[AchievementsEnum.TD_2] && currentChapter == 1) {
             AchievementsWinner.Instance.WinAchievement(AchievementsEnum.TD_2);
         }
-        if (!PlayerStatsManager.Instance.playerStats.achievemenents[2] && currentChapter == 3) {
+        if (!PlayerStatsManager.Instance.playerStats.achievemenents[AchievementsEnum.TD_3] && currentChapter == 3) {
             AchievementsWinner.Instance.WinAchievement(AchievementsEnum.TD_3);
         }
 

@@ -20,7 +20,7 @@ public class ThanksForPlaying : MonoBehaviour {
 
         // The first visit grants TELLTALE_HEART. The rate box appears only on later visits, once
         // that achievement is already held.
-        if (!PlayerStatsManager.Instance.playerStats.achievemenents[9]) {
+        if (!PlayerStatsManager.Instance.playerStats.achievemenents[AchievementsEnum.TELLTALE_HEART]) {
             AchievementsWinner.Instance.WinAchievement(AchievementsEnum.TELLTALE_HEART);
             AchievementsWinner.Instance.CheckForWonAchievements();
         } else {
