@@ -118,16 +118,16 @@ public class BestiaController : MonoBehaviour
 	{
 		currentLevelPart = 0;
 
-		// The gap between the two waves is 3–5s. The second wave falls in 2..(9−gap), so the third
-		// stays within 9s. Example: gap 4, second 3 gives waves at 3 and 7.
-		float firstPartTraps = Random.Range(3f, 5f);
-		float secondTrapTime = Random.Range(2f, 9f - firstPartTraps);
-		float thirdTrapTime = secondTrapTime + firstPartTraps;
+		// The gap between the two waves is 3–5s. The first wave falls in 2..(9−gap), so the second
+		// stays within 9s. Example: gap 4, first 3 gives waves at 3 and 7.
+		float trapsCadency = Random.Range(3f, 5f);
+		float firstTrapTime = Random.Range(2f, 9f - trapsCadency);
+		float secondTrapTime = firstTrapTime + trapsCadency;
 
 		// Each wait is 1s early. The effects start then, and traps appear 2s later, at the wave
 		// time plus 1s.
+		StartCoroutine(SetTrapsCoroutine(firstTrapTime - 1f));
 		StartCoroutine(SetTrapsCoroutine(secondTrapTime - 1f));
-		StartCoroutine(SetTrapsCoroutine(thirdTrapTime - 1f));
 
 		StartCoroutine(SecondPartOfLevelCoroutine());
 	}

@@ -142,7 +142,7 @@ public class LevelsManager : MonoBehaviour
         PlayerStatsManager.Instance.CurrentLevelOfChapter = currentLevel;
 
         // The first time a chapter is played its comic runs before the level; after that the level
-        // loads through PlayerChapter.
+        // loads through PlayChapter.
         if (!PlayerStatsManager.Instance.comics.lockedComics[PlayerStatsManager.Instance.CurrentChapter])
             GameSceneManager.Instance.LoadSceneWithSound(GetComicSceneName(PlayerStatsManager.Instance.CurrentChapter), buttonSound);
         else
@@ -160,12 +160,11 @@ public class LevelsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Maps a chapter number, despite the parameter name, to its comic scene; unknown values return
-    /// an empty name.
+    /// Maps a chapter number to its comic scene; unknown values return an empty name.
     /// </summary>
-    private string GetComicSceneName(int currentLevel)
+    private string GetComicSceneName(int chapter)
     {
-        switch (currentLevel)
+        switch (chapter)
         {
             case 0: return "ComicIntro";
             case 1: return "ComicLondon";

@@ -475,8 +475,8 @@ public class PoeController : MonoBehaviour {
         //Gets all of current letters to change and sets a specific color for each:
         GameObject[] currentLetters = GameObject.FindGameObjectsWithTag("Letter");
         for (int i = 0; i < currentLetters.Length; i++) {
-            TextMesh aux = currentLetters[i].GetComponentInChildren<TextMesh>();
-            aux.color = WordManager.Instance.GetLetterColor(aux.text);
+            TextMesh letterText = currentLetters[i].GetComponentInChildren<TextMesh>();
+            letterText.color = WordManager.Instance.GetLetterColor(letterText.text);
         }
 
         //Waits until all changes done.

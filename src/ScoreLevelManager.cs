@@ -98,10 +98,10 @@ public class ScoreLevelManager : MonoBehaviour {
             // On a loss the phrase is still unlocked in PhrasesByChapters.json by reading it,
             // clearing one flag and writing it back. The new array only supplies the type and is
             // replaced by the loaded one.
-            _PhrasesByChapters[] pb = new _PhrasesByChapters[5];
-            pb = (_PhrasesByChapters[])StringSerializationAPI.Deserialize(pb.GetType(), DataManager.Instance.LoadJSON("/PhrasesByChapters.json"));
-            pb[currentChapter].lockedPhrasesInChapters[indexOfCurrentPhrase] = false;
-            DataManager.Instance.SaveJSON("/PhrasesByChapters.json", StringSerializationAPI.Serialize(pb.GetType(), pb));
+            _PhrasesByChapters[] phrasesByChapters = new _PhrasesByChapters[5];
+            phrasesByChapters = (_PhrasesByChapters[])StringSerializationAPI.Deserialize(phrasesByChapters.GetType(), DataManager.Instance.LoadJSON("/PhrasesByChapters.json"));
+            phrasesByChapters[currentChapter].lockedPhrasesInChapters[indexOfCurrentPhrase] = false;
+            DataManager.Instance.SaveJSON("/PhrasesByChapters.json", StringSerializationAPI.Serialize(phrasesByChapters.GetType(), phrasesByChapters));
 
             winContainer.SetActive(false);
             loseContainer.SetActive(true);

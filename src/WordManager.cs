@@ -24,8 +24,8 @@ public class WordManager : MonoBehaviour {
     public List<int> positionsFilledList = new List<int>();
     // text of word to complete list
     public List<string> wordToCompleteList = new List<string>();
-    // correct words counter
-    int correctWordsCounter = 0;
+    // correct letters counter
+    int correctLettersCounter = 0;
 
     string word = string.Empty;
 
@@ -56,7 +56,7 @@ public class WordManager : MonoBehaviour {
 	public bool CheckLetter (string letter) {
         if (lettersList.Contains(letter)) {
             int position = lettersList.IndexOf(letter);
-            correctWordsCounter++;
+            correctLettersCounter++;
             lettersList[position] = "-";
             AddLetterToWordToComplete(position, letter);
             return true;
@@ -82,10 +82,10 @@ public class WordManager : MonoBehaviour {
     private void AddLetterToWordToComplete(int position, string letter) {
         textWordToComplete.text = string.Empty;
         PlayerStatsManager.Instance.WordPickedUpByPlayer = string.Empty;
-        char[] l = word.ToCharArray();
+        char[] wordLetters = word.ToCharArray();
 
         // Adding letter to position filled
-        for (int i = 0; i < l.Length; i++) {
+        for (int i = 0; i < wordLetters.Length; i++) {
             if (!positionsFilledList.Contains(position)) {
                 if (i == position) {
                     positionsFilledList.Add(position);
@@ -108,11 +108,11 @@ public class WordManager : MonoBehaviour {
     private void CheckLettersOfWord() {
         lettersList.Clear();
         PlayerStatsManager.Instance.WordPickedUpByPlayer = string.Empty;
-        char[] l = word.ToCharArray();
+        char[] wordLetters = word.ToCharArray();
 
-        for (int i = 0; i < l.Length; i++) {
+        for (int i = 0; i < wordLetters.Length; i++) {
             // adding letter to list
-            lettersList.Add((l[i]).ToString());
+            lettersList.Add((wordLetters[i]).ToString());
             // adding empty space for word 
             wordToCompleteList.Add("_ ");
             // setting text for word in the beginning
